@@ -41,6 +41,9 @@ namespace Brarovo.StoreHouseInterface
         protected List<OrderPaymentEvent> ordersList;
         protected Dictionary<Guid, DateTime> sessionDatesMap;
 
+        internal string SalesDepartment { get; private set; }
+        internal Dictionary<int, string> SalesDepartmentMap { get; private set; }
+
         public ExportToStoreHouse(MappingSHExport mappingShExport = null)
         {
             this.mappingShExport = mappingShExport ?? new MappingSHExport();
@@ -166,6 +169,8 @@ namespace Brarovo.StoreHouseInterface
                                 Boolean createDbDictionaries,
                                 Func<bool> isCancellationNeeded)
         {
+            SalesDepartment = storeHouseExportDepartment;
+            SalesDepartmentMap = cashRegisterToDepartMap;
             WriteSalesDbFromResources(ExportManager.SalesFileNames, storeHouseExportPath, createDbDictionaries);
 
             using (var env = new DbiEnvironment(BDEPath))
@@ -715,7 +720,7 @@ namespace Brarovo.StoreHouseInterface
             }
         }
 
-        private void WriteDeleteReasons(DbiDatabase db, ExternalMenu menu)
+        internal void WriteDeleteReasons(DbiDatabase db, ExternalMenu menu)
         {
             using (DbiCursor cursor =
                 db.OpenTable(RecordCreatorsProvider.ReasonRecordCreator.TableName, Dbi.OpenMode.ReadWrite, Dbi.ShareMode.FullAccess,
@@ -739,7 +744,7 @@ namespace Brarovo.StoreHouseInterface
             }
         }
 
-        private void WriteCategories(DbiDatabase db, ExternalMenu menu)
+        internal void WriteCategories(DbiDatabase db, ExternalMenu menu)
         {
             using (DbiCursor categoryCursor = db.OpenTable(RecordCreatorsProvider.CategoryRecordCreator.TableName, Dbi.OpenMode.ReadWrite, Dbi.ShareMode.FullAccess, Dbi.XLTMode.XLTkeepOwnerCritSect))
             {
@@ -762,7 +767,7 @@ namespace Brarovo.StoreHouseInterface
             }
         }
 
-        private void WriteModifiers(DbiDatabase db, ExternalMenu menu)
+        internal void WriteModifiers(DbiDatabase db, ExternalMenu menu)
         {
             using (DbiCursor cursor = db.OpenTable(RecordCreatorsProvider.ModifierRecordCreator.TableName, Dbi.OpenMode.ReadWrite, Dbi.ShareMode.FullAccess, Dbi.XLTMode.XLTkeepOwnerCritSect))
             using (DbiCursor deletedModifierCursor = db.OpenTable(RecordCreatorsProvider.DeletedModifierRecordCreator.TableName, Dbi.OpenMode.ReadWrite, Dbi.ShareMode.FullAccess, Dbi.XLTMode.XLTkeepOwnerCritSect))
@@ -846,7 +851,7 @@ namespace Brarovo.StoreHouseInterface
             }
         }
 
-        private void WriteNomenclature(DbiDatabase db, ExternalMenu menu, bool treatModifierAsDish)
+        internal void WriteNomenclature(DbiDatabase db, ExternalMenu menu, bool treatModifierAsDish)
         {
             using (DbiCursor cursor = db.OpenTable(RecordCreatorsProvider.MenuItemRecordCreator.TableName, Dbi.OpenMode.ReadWrite, Dbi.ShareMode.FullAccess, Dbi.XLTMode.XLTkeepOwnerCritSect))
             using (DbiCursor deletedCursor = db.OpenTable(RecordCreatorsProvider.DeletedMenuItemRecordCreator.TableName, Dbi.OpenMode.ReadWrite, Dbi.ShareMode.FullAccess, Dbi.XLTMode.XLTkeepOwnerCritSect))
@@ -1009,7 +1014,7 @@ namespace Brarovo.StoreHouseInterface
             }
         }
 
-        private void WriteDepartment(DbiDatabase db, ExternalMenu menu)
+        internal void WriteDepartment(DbiDatabase db, ExternalMenu menu)
         {
             using (DbiCursor cursor = db.OpenTable(RecordCreatorsProvider.DepartmentRecordCreator.TableName, Dbi.OpenMode.ReadWrite, Dbi.ShareMode.FullAccess, Dbi.XLTMode.XLTkeepOwnerCritSect))
             {
@@ -1040,7 +1045,7 @@ namespace Brarovo.StoreHouseInterface
             }
         }
 
-        private void WritePaymentTypes(DbiDatabase db, ExternalMenu menu)
+        internal void WritePaymentTypes(DbiDatabase db, ExternalMenu menu)
         {
             var moneyGroupToParentMap = new Dictionary<int, int>
                     {

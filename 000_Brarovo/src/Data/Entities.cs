@@ -77,19 +77,43 @@ namespace Brarovo.Data
         public string Num { get; set; }
         public ProductCategory Category { get; set; }
         public ProductGroup Parent { get; set; }
+        public decimal? Price { get; set; }
+        public CookingPlace CookingPlace { get; set; }
+        public Conception Conception { get; set; }
+        public ProductGroup ModifierGroup { get; set; }
+        public int? MinModifiers { get; set; }
+        public int? MaxModifiers { get; set; }
+
+        public bool IsModifier
+        {
+            get { return Parent != null && Parent.IsModifier; }
+        }
     }
 
     public class PaymentType : PersistedEntity
     {
+        public int PaymentTypeGroup { get; set; }
     }
 
     public class RemovalType : PersistedEntity
     {
+        public string Account { get; set; }
+        public bool IsWriteOff { get; set; }
     }
 
     public class DiscountType : PersistedEntity
     {
         public decimal? Percent { get; set; }
+    }
+
+    /// <summary>
+    /// The code an entity has in another program, by the transfer type that names that program.
+    /// </summary>
+    public class Mapping : PersistedEntity
+    {
+        public PersistedEntity Entity { get; set; }
+        public string TransferType { get; set; }
+        public long ExternalId { get; set; }
     }
 
     public enum DishDeletionStatus

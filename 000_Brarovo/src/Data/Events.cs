@@ -1,10 +1,25 @@
 using System;
+using System.Collections.Generic;
 
 namespace Brarovo.Data
 {
+    public class CafeSessionInfo
+    {
+        public Guid? SessionId { get; set; }
+        public DateTime? OperationDay { get; set; }
+        public int CashNumber { get; set; }
+    }
+
     public class OrderPaymentEvent
     {
         public Guid Id { get; set; }
+        public Guid OrderId { get; set; }
+        public Guid SessionId { get; set; }
+        public bool Planned { get; set; }
+        public int OrderNum { get; set; }
+        public decimal? OrderSum { get; set; }
+        public decimal? DiscountSum { get; set; }
+        public decimal? IncreaseSum { get; set; }
         public Department Department { get; set; }
         public DiscountType Discount { get; set; }
         public DiscountType Increase { get; set; }
@@ -13,9 +28,34 @@ namespace Brarovo.Data
         public CashRegister CashRegister { get; set; }
     }
 
+    public enum TransactionType
+    {
+        PAYMENT,
+        PREPAY,
+        PREPAY_CLOSED
+    }
+
+    public class OrderPaymentTransaction
+    {
+        public Guid OrderId { get; set; }
+        public TransactionType Type { get; set; }
+        public PaymentType PaymentType { get; set; }
+        public decimal? Sum { get; set; }
+    }
+
+    public class BonusInfo
+    {
+        public Guid OrderId { get; set; }
+        public DiscountType DiscountType { get; set; }
+        public decimal Sum { get; set; }
+    }
+
     public class ItemSaleEvent
     {
         public Guid Id { get; set; }
+        public Guid OrderId { get; set; }
+        public Guid SessionId { get; set; }
+        public bool Planned { get; set; }
         public User Waiter { get; set; }
         public Product DishInfo { get; set; }
         public DateTime? OpenTime { get; set; }
