@@ -13,6 +13,12 @@ using Newtonsoft.Json;
 
 namespace Brarovo.Framework.Common
 {
+    public class ExportedToStoreHouseEvent
+    {
+        public string Path { get; set; }
+        public DateTime Time { get; set; }
+    }
+
     public class ServerStore
     {
         public static ServerStore Current { get; private set; } = new ServerStore();
@@ -35,6 +41,7 @@ namespace Brarovo.Framework.Common
         public List<OrderPaymentEvent> Orders { get; set; } = new List<OrderPaymentEvent>();
         public List<OrderPaymentTransaction> Transactions { get; set; } = new List<OrderPaymentTransaction>();
         public List<ItemSaleEvent> ItemSales { get; set; } = new List<ItemSaleEvent>();
+        public List<ExportedToStoreHouseEvent> Exports { get; set; } = new List<ExportedToStoreHouseEvent>();
 
         public static ServerStore Load(string path)
         {

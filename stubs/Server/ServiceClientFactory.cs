@@ -45,6 +45,22 @@ namespace Brarovo.Framework.Common
 
     public class EventsService
     {
+        private static readonly log4net.ILog Log = LogFactory.Instance.GetLogger(typeof(EventsService));
+
+        /// <summary>
+        /// Records that the data was exported to StoreHouse into the folder.
+        /// </summary>
+        public ServiceCall<ExportedToStoreHouseEvent> CreateExportedToStoreHouseEvent(string path)
+        {
+            return new ServiceCall<ExportedToStoreHouseEvent>(() =>
+            {
+                var exported = new ExportedToStoreHouseEvent { Path = path, Time = DateTime.Now };
+                ServerStore.Current.Exports.Add(exported);
+                Log.InfoFormat("Exported to StoreHouse into {0} at {1}", path, exported.Time);
+                return exported;
+            });
+        }
+
         public ServiceCall<List<OrderPaymentEvent>> GetOrderPaymentEvents(List<Guid> sessionIds, bool planned)
         {
             return new ServiceCall<List<OrderPaymentEvent>>(() => ServerStore.Current.OrdersOf(sessionIds, planned).ToList());
