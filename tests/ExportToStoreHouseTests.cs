@@ -150,6 +150,9 @@ namespace Tests
             Assert.Equal(new[] { "2026-03-01\t4\t1\t1\t0.9", "2026-03-02\t4\t2\t2\t-0.6" }, Rows("Discounts"));
             Assert.Equal(new[] { "4\t4\tFalse" }, Rows("Departs"));
             Assert.Equal(2, Rows("Money").Length);
+
+            export.ExportSales(dir, Day1, Day1, "4", true, () => false);
+            Assert.Equal(new[] { "101", "201", "301" }, Column("Sales", 3));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace Brarovo.UI.Common.Helpers
 		public LongTaskDialog()
 		{
 			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			ClientSize = new System.Drawing.Size(320, 100);
 			ControlBox = false;
 			Controls.Add(new ProgressBar { Style = ProgressBarStyle.Marquee, Dock = DockStyle.Top });
