@@ -152,7 +152,7 @@ namespace Tests
         }
 
         [Fact]
-        public void StartWorkExportsTheCheckedTillsWithTheirDepartments()
+        public void StartWorkExportsTheCheckedTillsWithTheirDepartmentsUnlessCancelled()
         {
             using (var dialog = new ExportToStoreHouseDialog())
             {
@@ -167,6 +167,15 @@ namespace Tests
                 Assert.False(work.Cancel);
                 Assert.Equal(new[] { "Date\tDepart\tOrderNum\tMoney\tSum", "2026-03-01\t6\t1\t11\t8.1" }, File.ReadAllLines(Path.Combine(dir, "Payments.DB")));
                 Assert.Equal(new[] { "6\t6\tFalse" }, File.ReadAllLines(Path.Combine(dir, "Departs.DB")).Skip(1));
+
+                Get<CheckEdit>(dialog, "checkMenu").Checked = true;
+                File.Delete(Path.Combine(dir, "Payments.DB"));
+                var cancelled = new BackgroundWorker { WorkerSupportsCancellation = true };
+                cancelled.CancelAsync();
+                work = new DoWorkEventArgs(null);
+                Call(dialog, "DoWork", cancelled, work);
+                Assert.True(work.Cancel);
+                Assert.False(File.Exists(Path.Combine(dir, "Payments.DB")));
             }
         }
     }
