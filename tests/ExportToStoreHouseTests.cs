@@ -213,11 +213,13 @@ namespace Tests
             var tea = EntityManager.INSTANCE.GetAllNotDeleted<Mapping>().First(m => m.Entity.NameLocal == "Tea");
             EntityManager.INSTANCE.Entities.Remove(tea);
             var warnings = Path.Combine(dir, "warnings.txt");
+            var defaultWarnings = MappingSHExport.WarningsFileName;
             MappingSHExport.WarningsFileName = warnings;
 
             mapping.InitExport(ShExportWarningsMode.EnabledInFile);
             mapping.TestBeforeExport(() => false, false, true, MappingConst.R_KEEPER_TRANSFER_TYPE.Name, false, false);
             mapping.EndExport();
+            MappingSHExport.WarningsFileName = defaultWarnings;
             Assert.Contains("Tea has no StoreHouse code, its local id 3 is exported", File.ReadAllLines(warnings));
 
             mapping.TestBeforeExport(() => false, false, true, MappingConst.R_KEEPER_TRANSFER_TYPE.Name, true, false);
