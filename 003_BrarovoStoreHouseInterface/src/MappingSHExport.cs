@@ -133,7 +133,8 @@ namespace Brarovo.StoreHouseInterface
 
         private void TestTable(List<PersistedEntity> entities, string transferTypeName, bool autoAssigneExternalId, bool enableDublicateKeysImport)
         {
-            foreach (var duplicate in entities.Where(entity => GetMappingIdForMenu(entity) > 0).GroupBy(GetMappingIdForMenu).Where(group => group.Count() > 1))
+            var codes = entities.ToDictionary(entity => entity, GetMappingIdForMenu);
+            foreach (var duplicate in entities.Where(entity => codes[entity] > 0).GroupBy(entity => codes[entity]).Where(group => group.Count() > 1))
             {
                 var message = string.Format("StoreHouse code {0} is shared by {1}", duplicate.Key, string.Join(", ", duplicate));
                 if (!enableDublicateKeysImport)
@@ -143,8 +144,8 @@ namespace Brarovo.StoreHouseInterface
                 AddWarning(message);
             }
 
-            long nextId = entities.Select(GetMappingIdForMenu).DefaultIfEmpty(0).Max();
-            foreach (var entity in entities.Where(entity => GetMappingIdForMenu(entity) <= 0))
+            long nextId = codes.Values.DefaultIfEmpty(0).Max();
+            foreach (var entity in entities.Where(entity => codes[entity] <= 0))
             {
                 if (autoAssigneExternalId)
                 {
