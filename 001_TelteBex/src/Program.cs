@@ -17,7 +17,8 @@ namespace TelteBex
             log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(Program).Assembly));
             ServerStore.Load(args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample.json"));
             Application.EnableVisualStyles();
-            Application.Run(new ExportToStoreHouseDialog());
+            using (var dialog = new ExportToStoreHouseDialog())
+                dialog.ShowDialog();
         }
     }
 }
