@@ -187,7 +187,7 @@ namespace Brarovo.StoreHouseInterface
 
                     if (createDbDictionaries)
                     {
-                        var dictionaryWriter = new DictionaryWriter(this);
+                        var dictionaryWriter = CreateDictionaryWriter(this);
                         dictionaryWriter.WritePaymentTypes(database);
                         if (isCancellationNeeded())
                         {
