@@ -362,7 +362,7 @@ namespace Brarovo.UI
 			// Rounds DishPlanSumInt to cents, with exact halves going down. For 9.441,
 			// ceiling(943.6) is 944, giving 9.44. For 28.045, ceiling(2804.0) is 2804, giving
 			// 28.04.
-			get { return decimal.Round((decimal)(Math.Ceiling(DishPlanSumInt * 100 - 0.5m)) * 0.01m, 2); }
+			get { return decimal.Round(Math.Ceiling(DishPlanSumInt * 100 - 0.5m) * 0.01m, 2); }
 		}
 
 		public decimal DishPlanSumInt
