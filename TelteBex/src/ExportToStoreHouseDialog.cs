@@ -98,8 +98,8 @@ namespace TelteBex
             if (!PluginManager.Instance.IsPluginLoaded("Brarovo.Plugin.SalesEditor.SalesEditorPlugin"))
             {
                 checkTargetSales.Visible = false;
-                var diffXTargetLineCoord = panelControl.Location.Y - checkTargetSales.Location.Y;
-                Size = new System.Drawing.Size(Size.Width, Size.Height - diffXTargetLineCoord);
+                var diffYTargetLineCoord = panelControl.Location.Y - checkTargetSales.Location.Y;
+                Size = new System.Drawing.Size(Size.Width, Size.Height - diffYTargetLineCoord);
             }
 
             // The period starts at the day after the last successful upload and ends today.
